@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="DataHelpService.asmx.cs" Class="PrinoLix.DataHelpService" %>
