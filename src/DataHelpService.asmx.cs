@@ -67,7 +67,7 @@ namespace PrinoLix
 			parameters[10].Value = null;
 			parameters[11].Value = 1;
 			int res_value=0;
-			int a = DbHelperSQL.RunProcedure("ht_RegCustomer",parameters,out res_value);
+			DbHelperSQL.RunProcedure("ht_RegCustomer",parameters,out res_value);
 			return res_value;
 		}
 		#endregion
