@@ -22,8 +22,8 @@ namespace PrinoLix
 		public int ExitsUserPhone(string userphone)
 		{
 			string sqlStr="select count(Ht_customerId) from Ht_customerExtensionBase where Ht_mobile='"+SafeText(userphone)+"'";
-			int userid=(int)DbHelperSQL.GetSingle(sqlStr);
-			return userid;
+			int resvalue=(int)DbHelperSQL.GetSingle(sqlStr);
+			return resvalue;
 		}
 		[WebMethod(Description="如果用户存在修改状态")]
 		public void ExitsUpdateUserPhone(string userphone)
